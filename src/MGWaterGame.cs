@@ -463,6 +463,9 @@ public class MGWaterGame : MonoBehaviour
     /// arrives and grants a life for "Life".
     /// </summary>
     public void RequestLifeAd() {
+        if(!MGWaterGlobal.instance.CanRewardLife()) {
+            return;
+        }
         MGWaterGlobal.instance.unlockType = "Life";
         if(MGWaterGlobal.instance.ShowRewardVideo()) {
             Instance.ClosePopup();

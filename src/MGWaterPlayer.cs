@@ -972,6 +972,9 @@ public class MGWaterPlayer : MonoBehaviour
 			}
 			
 			ProcessVehicleJump();
+			if( !vehicle.isInWater ) {
+				isWaterJump = false;
+			}
 		} while ( !_isNewState );
 
 		if( currentState == PlayerState.Dead ) {
@@ -1079,8 +1082,8 @@ public class MGWaterPlayer : MonoBehaviour
 				vehicle.GetComponent<Rigidbody>().velocity = velocity;
 				
 				ProcessVehicleJump();
-				// isWaterJump is cleared only here. After a jump, the in-water branch reapplies
-				// jumpSpeed every frame until the vehicle leaves the water.
+				// isWaterJump is cleared out of the water, as on the river tube. After a jump, the
+				// in-water branch reapplies jumpSpeed every frame until the vehicle leaves the water.
 				isWaterJump = false;
 			}
 		} while ( !_isNewState );
