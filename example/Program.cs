@@ -70,14 +70,14 @@ public static class Program
     static string Shown(GameObject obj) { return obj && obj.activeInHierarchy ? " " + obj.name : ""; }
 
     static void Show(MGWaterGame game) {
-        MGWaterGlobal global = MGWaterGlobal.instance;
+        MGWaterGlobal global = UnityEngine.Object.FindObjectOfType(typeof(MGWaterGlobal)) as MGWaterGlobal;
         Console.WriteLine("scene " + Engine.sceneName + ", level " + MadLevel.currentLevelName + ", window "
             + tk2dUIExtNavigationManager.Instance.current.name + ", dialogs:" + Shown(game.unlockFullDialog) + Shown(game.unlockLifeDialog)
             + (tk2dUIManager.Instance.InputEnabled ? "" : " (UI input off)"));
         Console.WriteLine("lives " + game.livesManager.Lives + ", stars " + (game.starTextMain ? game.starTextMain.text : "")
             + (game.starTextGame ? game.starTextGame.text : "") + ", results:" + Shown(game.starUI) + Shown(game.failedUI)
             + Shown(game.NextLevelButton) + Shown(game.unlockFullButton));
-        MGLevelWindow window = game.levelManager.GetCurrentWindow();
+        MGLevelWindow window = UnityEngine.Object.FindObjectOfType(typeof(MGLevelWindow)) as MGLevelWindow;
         if(window) {
             Console.WriteLine("levels " + string.Join(", ", window.levels));
         }
@@ -90,7 +90,7 @@ public static class Program
         }
         Console.WriteLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture) + ", banner "
             + (global.admob.bannerView != null && global.admob.bannerView.isShown ? "shown" : "hidden")
-            + ", full version " + (global.isFullVersion ? "yes" : "no") + ", music volume " + MGSoundGlobal.Instance.GetComponent<AudioSource>().volume
+            + ", full version " + (global.isFullVersion ? "yes" : "no") + ", music volume " + Engine.Find("BGM").GetComponent<AudioSource>().volume
             + ", sound volume " + AudioListener.volume);
     }
 }

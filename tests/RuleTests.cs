@@ -163,15 +163,15 @@ public class RuleTests : GameTest
     public void AVehicleJumpsOnceEachTimeItComesDownInWater()
     {
         Play("River", 1);
-        Do("hit Player Boat", "wait 0.1", "press", "wait 0.3");
-        float rising = Body("Boat").velocity.y;
+        Do("hit Player RiverTube", "wait 0.1", "press", "wait 0.3");
+        float rising = Body("RiverTube").velocity.y;
         Assert.True(rising > 0);
         Do("press", "wait 0.1");
-        Assert.True(Body("Boat").velocity.y < rising);
+        Assert.True(Body("RiverTube").velocity.y < rising);
         Do("wait 0.6");
-        Assert.True(Body("Boat").velocity.y < 0);
+        Assert.True(Body("RiverTube").velocity.y < 0);
         Do("wait 0.4");
-        Assert.True(Body("Boat").velocity.y > 0);
+        Assert.True(Body("RiverTube").velocity.y > 0);
     }
 
     [Fact]
