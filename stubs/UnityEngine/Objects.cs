@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return o != null; }
 
-        public static void DontDestroyOnLoad(Object target) { (target as GameObject ?? ((Component)target).gameObject).kept = true; }
+        public static void DontDestroyOnLoad(Object target) { ((GameObject)target).kept = true; }
 
         /// <summary>The first component of that type on an active object of the loaded scenes.</summary>
         public static Object FindObjectOfType(Type type)
