@@ -85,12 +85,12 @@ public static class Program
         if(player) {
             Console.WriteLine("player " + player.currentState + " at " + player.transform.position + ", velocity "
                 + player.GetComponent<Rigidbody>().velocity + ", animation " + player.characterModel.GetComponent<Animator>().currentState
-                + ", eye " + player.eyeObject.GetComponent<Renderer>().material.mainTexture.name
+                + ", eye " + player.eyeObject.GetComponent<Renderer>().material.mainTexture?.name
                 + ", vehicle " + (player.vehicle ? player.vehicle.gameObject.name : "none"));
         }
         Console.WriteLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture) + ", banner "
             + (global.admob.bannerView != null && global.admob.bannerView.isShown ? "shown" : "hidden")
-            + ", full version " + (global.isFullVersion ? "yes" : "no") + ", music volume " + Engine.Find("BGM").GetComponent<AudioSource>().volume
+            + ", full version " + (global.isFullVersion ? "yes" : "no") + (Engine.Find("BGM") ? ", music volume " + Engine.Find("BGM").GetComponent<AudioSource>().volume : "")
             + ", sound volume " + AudioListener.volume);
     }
 }

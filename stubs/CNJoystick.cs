@@ -1,5 +1,6 @@
-// Stand-in for the CN Controls joystick (CNJoystick): it raises its events when the host moves,
-// touches or lifts a finger on it. An inactive joystick ignores fingers.
+// Stand-in for the CN Controls joystick (CNJoystick): it takes a finger that the host moves,
+// touches or lifts on it in its own Update of the next frame, and raises its events there.
+// An inactive joystick ignores fingers.
 using System;
 using UnityEngine;
 
@@ -9,7 +10,16 @@ public class CNJoystick : MonoBehaviour
     public event Action FingerTouchedEvent;
     public event Action FingerLiftedEvent;
 
-    public void Move(Vector3 relative) { if(gameObject.activeInHierarchy) JoystickMovedEvent?.Invoke(relative); }
-    public void Touch() { if(gameObject.activeInHierarchy) FingerTouchedEvent?.Invoke(); }
-    public void Lift() { if(gameObject.activeInHierarchy) FingerLiftedEvent?.Invoke(); }
+    private Action fingers;
+
+    public void Move(Vector3 relative) { if(gameObject.activeInHierarchy) fingers += () => JoystickMovedEvent?.Invoke(relative); }
+    public void Touch() { if(gameObject.activeInHierarchy) fingers += () => FingerTouchedEvent?.Invoke(); }
+    public void Lift() { if(gameObject.activeInHierarchy) fingers += () => FingerLiftedEvent?.Invoke(); }
+
+    void Update()
+    {
+        Action taken = fingers;
+        fingers = null;
+        taken?.Invoke();
+    }
 }

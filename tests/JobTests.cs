@@ -9,7 +9,8 @@ public class JobTests : GameTest
     [Fact]
     public void StartShowsTheMainMenuWithBannerStarsLivesAndMusic()
     {
-        Do("wait 0.1");
+        Do("show", "wait 0.1");
+        Assert.DoesNotContain("Cannot show", log.ToString());
         Assert.Equal("WindowMain", Window);
         Assert.True(BannerShown);
         Assert.Equal("0/219", Game.starTextMain.text);
@@ -52,6 +53,10 @@ public class JobTests : GameTest
         Do("tap RestartLevel", "wait 2.2", "press", "wait 0.6");
         Assert.Equal(State.Jump, State);
         Assert.True(Position("Player").y > tapped + 0.5f);
+        Do("release", "wait 0.5", "hit Player Float", "wait 0.1");
+        Assert.Equal(State.Run, State);
+        Do("press", "wait 0.2");
+        Assert.Equal(State.Jump, State);
     }
 
     [Fact]
