@@ -111,7 +111,9 @@ public class MGWaterGlobal : MonoBehaviour
         if(MGWaterGlobal.instance.ShowVideoInterstitial()) {
             MGWaterGame.Instance.ClosePopup();
             if(unlockType == "Adventure") {
+                UnlockAdventure();
             }else if(unlockType == "River") {
+                UnlockRiver();
             }
         }
     }
@@ -179,12 +181,14 @@ public class MGWaterGlobal : MonoBehaviour
     }
 
     /// <summary>
-    /// unlockType selects the reward, and only "Life" grants anything here. The popup is closed in
-    /// every case.
+    /// unlockType selects the reward: the Adventure or River mode, or a life for "Life". The popup
+    /// is closed in every case.
     /// </summary>
     public void SuccessReward() {
         if(unlockType == "Adventure") {
+            UnlockAdventure();
         }else if(unlockType == "River") {
+            UnlockRiver();
         }else if(unlockType == "Life") {
             MGWaterGame.Instance.AddLife();
             lifeUnlockedTime = Time.realtimeSinceStartup;

@@ -171,8 +171,8 @@ public class MGWaterPlayer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The forward part comes from drag.y. The sideways part is forward turned about the up axis,
-	/// with the side chosen by the sign of drag.x. That side direction is normalized, so only
+	/// The forward part comes from drag.y. The sideways part is forward turned lrRotation degrees
+	/// about the up axis, with the side chosen by the sign of drag.x. That side direction is normalized, so only
 	/// |drag.x| sets its size. Height is dropped before scaling by speedValue × deltaTime. Example:
 	/// drag (0, 1), forward (0, 0, 1), speed 100 at deltaTime 0.02 gives (0, 0, 2) before floor
 	/// tilt.
@@ -189,9 +189,9 @@ public class MGWaterPlayer : MonoBehaviour
 		Quaternion angle = new Quaternion();
 		Vector3 axis = new Vector3( 0, 1, 0 );
 		if( drag.x > 0 ) {
-			angle.Set( axis.x, axis.y, axis.z, lrRotation );
+			angle = Quaternion.AngleAxis( lrRotation, axis );
 		} else {
-			angle.Set( axis.x, axis.y, axis.z, -lrRotation );
+			angle = Quaternion.AngleAxis( -lrRotation, axis );
 		}
 		rightVelocity = angle * rightVelocity;
 		rightVelocity.Normalize();

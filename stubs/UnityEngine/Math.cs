@@ -71,10 +71,11 @@ namespace UnityEngine
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        internal static Quaternion AngleAxis(float radians, Vector3 axis)
+        /// <summary>A turn of angle degrees about axis.</summary>
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
-            Vector3 v = axis.normalized * (float)Math.Sin(radians / 2);
-            return new Quaternion(v.x, v.y, v.z, (float)Math.Cos(radians / 2));
+            Vector3 v = axis.normalized * (float)Math.Sin(angle * Math.PI / 360);
+            return new Quaternion(v.x, v.y, v.z, (float)Math.Cos(angle * Math.PI / 360));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

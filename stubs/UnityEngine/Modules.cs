@@ -166,7 +166,7 @@ namespace UnityEngine
             force = torque = Vector3.zero;
             transform.position += currentVelocity * seconds;
             if(!freezeRotation && angularVelocity.magnitude > 0) {
-                transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * seconds, angularVelocity) * transform.rotation;
+                transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * seconds * (float)(180 / Math.PI), angularVelocity) * transform.rotation;
             }
         }
     }
