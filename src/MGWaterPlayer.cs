@@ -172,10 +172,10 @@ public class MGWaterPlayer : MonoBehaviour
 	
 	/// <summary>
 	/// The forward part comes from drag.y. The sideways part is forward turned lrRotation degrees
-	/// about the up axis, with the side chosen by the sign of drag.x. That side direction is normalized, so only
-	/// |drag.x| sets its size. Height is dropped before scaling by speedValue × deltaTime. Example:
-	/// drag (0, 1), forward (0, 0, 1), speed 100 at deltaTime 0.02 gives (0, 0, 2) before floor
-	/// tilt.
+	/// about the up axis, with the side chosen by the sign of drag.x. That side direction is
+	/// normalized, so only |drag.x| sets its size. Height is dropped before scaling by speedValue ×
+	/// deltaTime. Example: drag (0, 1), forward (0, 0, 1), speed 100 at deltaTime 0.02 gives (0, 0,
+	/// 2) before floor tilt.
 	/// </summary>
 	private Vector3 CalculateMoveVelocity( float speedValue, float lrRotation, bool ignoreFloorNormal, bool ignoreForwadeMove )
 	{
